@@ -1,0 +1,9 @@
+namespace DorreLix
+{
+	public class MD5CryptoServiceProvider : MD5
+	{
+		public MD5CryptoServiceProvider()
+		{
+		}
+	}
+}

@@ -1,0 +1,10 @@
+namespace DorreLix
+{
+    public class SyncData : Student
+    {
+        public SyncData()
+        {
+
+        }
+    }
+}
