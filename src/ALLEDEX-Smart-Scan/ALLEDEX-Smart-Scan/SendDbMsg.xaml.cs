@@ -64,7 +64,7 @@ namespace DorreLix
             {
                 try {
 
-                    client.BaseAddress = new System.Uri("https://api.company.example/");
+                    client.BaseAddress = new System.Uri(Environment.GetEnvironmentVariable("DORRELIX_API_URL") ?? "https://api.company.example/");
 
                     HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Post, "fair/app_send_json.php");
                     request.Content = new StringContent(jsonrequest, Encoding.UTF8, "application/json");

@@ -130,7 +130,7 @@ namespace DorreLix
                     {"nickname", Entry_Representative.Text },
                     {"meta", platform }
                 };
-                string url = "https://api.scanner-backend.example/fair/app_login.php";
+                string url = (Environment.GetEnvironmentVariable("DORRELIX_API_URL") ?? "https://api.scanner-backend.example/") + "fair/app_login.php";
                 using (var client = new HttpClient())
                 {
                     try

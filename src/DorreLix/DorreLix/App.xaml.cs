@@ -1,34 +1,27 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using DorreLix.Pages;
-
 namespace DorreLix
 {
     public partial class App : Application
     {
-        public static LoginPage LoginPage { get; internal set; }
-        public static MainPage MyAccountPage { get; set; }
+        public static Login LoginPage { get; internal set; }
         public static Home HomePage { get; set; }
+        public static HomeContent HomeDetail { get; set; }
         public static ScanPage ScanPage { get; set; }
-        public static MapsPage MapsPage { get; set; }
-        public static Accounts AccountsPage { get; set; }
         public App ()
 		{
 			InitializeComponent();
-            Model.Database.CreateDatabase();
-			MainPage = new NavigationPage(new LoginPage());
+            Database database = new Database();
+            SignInViewModel viewModel = new SignInViewModel(database);
+            if (database.get_user() != null) viewModel.SignIn(); else viewModel.SignOut();
 		}
 
 		protected override void OnStart ()
 		{
 			// Handle when your app starts
-            MyAccountPage = null;
-            HomePage = null;
             ScanPage = null;
             LoginPage = null;
-            MapsPage = null;
-            AccountsPage = null;
 		}
 
 		protected override void OnSleep ()
