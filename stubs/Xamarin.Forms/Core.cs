@@ -17,6 +17,7 @@ namespace Xamarin.Forms
     {
         internal static MainLoop Loop;
 
+        // A fresh phone: its main thread, no subscriptions, no dependency instances yet.
         public static void Init()
         {
             Loop = new MainLoop();
@@ -124,12 +125,13 @@ namespace Xamarin.Forms
         void Apply(object value)
         {
             context = value;
-            foreach (var (property, path) in value == null ? new Dictionary<string, string>() : bindings)
-            {
-                var target = GetType().GetProperty(property);
-                var source = value.GetType().GetProperty(path)?.GetValue(value);
-                target.SetValue(this, target.PropertyType == typeof(string) ? source?.ToString() : source);
-            }
+            if (value != null)
+                foreach (var (property, path) in bindings)
+                {
+                    var target = GetType().GetProperty(property);
+                    var source = value.GetType().GetProperty(path)?.GetValue(value);
+                    target.SetValue(this, target.PropertyType == typeof(string) ? source?.ToString() : source);
+                }
             foreach (var kid in Kids.Where(k => k != null && !k.ownContext))
                 kid.Apply(value);
         }
