@@ -127,7 +127,7 @@ namespace Xamarin.Forms
             InputView input => $"{input.Name}: {input.Text}",
             Button button => $"[{button.Text ?? button.Image}]" + (button.BackgroundColor.IsDefault ? "" : " " + button.BackgroundColor),
             Switch toggle => toggle.IsToggled ? "<on>" : "<off>",
-            ListView list => list.Rows().Any() ? string.Join("\n", list.Rows().Select((cell, n) => $"{n}. " + string.Join(" | ", Texts(cell)))) : null,
+            ListView list => string.Join("\n", list.Rows().Select((cell, n) => $"{n}. " + string.Join(" | ", Texts(cell)))) is { Length: > 0 } rows ? rows : null,
             View view => view.Shown(),
             _ => null
         };
