@@ -116,7 +116,7 @@ namespace DorreLix.Tests
         }
 
         [Fact]
-        public void Get_students_filters_by_fair_and_city()
+        public void Get_students_filters_by_fair_and_city_and_delete_student_by_barcode()
         {
             Run(SignIn);
             var db = Db;
@@ -129,6 +129,8 @@ namespace DorreLix.Tests
             Assert.Equal("ab", Barcodes(0, 3));
             Assert.Equal("a", Barcodes(12, 3));
             Assert.Equal("", Barcodes(14, 5));
+            db.delete_student("c");
+            Assert.Equal("ba", Barcodes(0, 0));
         }
     }
 }

@@ -135,9 +135,9 @@ namespace DorreLix
 			return get_students(event_id, city_id).Count().ToString();
 		}
 
-		public void delete_student(int barcode)
+		public void delete_student(string barcode)
 		{
-			_connection.Delete<Student>(barcode);
+			_connection.Execute("DELETE FROM Student WHERE barcode = ?", barcode);
 		}
 
 		public void delete_all_students()
