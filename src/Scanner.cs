@@ -10,7 +10,7 @@ namespace DorreLix
 	{
 		private Database _database;
 		private bool scanning;
-		private ZXingScannerView scanPage;
+		private ZXingScannerView scannerView;
 		private Grid customOverlay;
 		private Button torch;
 		private Switch toggleScanSwitch;
@@ -22,7 +22,7 @@ namespace DorreLix
 			Title = "QR Scanner";
 			_database = database;
 			scanning = true; 
-			scanPage = new ZXingScannerView
+			scannerView = new ZXingScannerView
 			{
 				HorizontalOptions = LayoutOptions.FillAndExpand,
 				VerticalOptions = LayoutOptions.FillAndExpand
@@ -32,20 +32,18 @@ namespace DorreLix
 			set_handlers();
 
 			
-			var stackLayout = new Grid    
+			Content = new Grid    
 			{
 			  VerticalOptions = LayoutOptions.FillAndExpand,
 			  HorizontalOptions = LayoutOptions.FillAndExpand,        
-			  Children = {scanPage, customOverlay},
+			  Children = {scannerView, customOverlay},
 
 			};
-
-			Content = stackLayout;
 		}
 
 		public void set_handlers()
 		{
-			scanPage.OnScanResult += (result) =>
+			scannerView.OnScanResult += (result) =>
 			{
 				try{
 					handle_scan(result);
@@ -70,10 +68,10 @@ namespace DorreLix
 			// for the scanner like: PossibleFormats or AutoRotate
 			var options = new ZXing.Mobile.MobileBarcodeScanningOptions();
 			options.PossibleFormats = new System.Collections.Generic.List<ZXing.BarcodeFormat>() { ZXing.BarcodeFormat.QR_CODE };
-			scanPage.Options = options;
+			scannerView.Options = options;
 
 
-			toggleScanSwitch.Toggled += ( arg1,arg2) => {
+			toggleScanSwitch.Toggled += (sender, e) => {
 				if(toggleScanSwitch.IsToggled){ // If in fast scan mode, shows the (still transparent) notification container
 					contNotifContainer.Opacity = 0;
 					contNotifContainer.IsVisible = true;
@@ -82,8 +80,8 @@ namespace DorreLix
 				}
 			};
 
-			torch.Clicked += (a,b) => {
-				scanPage.ToggleTorch();
+			torch.Clicked += (sender, e) => {
+				scannerView.ToggleTorch();
 			};
 		}
 
@@ -134,10 +132,10 @@ namespace DorreLix
 							}
 							
 							App.HomeDetail.refresh();
-							scanPage.IsScanning = true;
+							scannerView.IsScanning = true;
 							scanning = true;
 						}else{
-							scanPage.IsScanning = false;
+							scannerView.IsScanning = false;
 							scanning = false;
 
 							if(student == dbStudent){
@@ -163,7 +161,7 @@ namespace DorreLix
 				else{
 					Device.BeginInvokeOnMainThread(async () =>
 					{
-						scanPage.IsScanning = false;
+						scannerView.IsScanning = false;
 						scanning = false;
 						await DisplayAlert("Invalid QR Code", "You have scanned a QR code from another event, please scan a valid QR code.", "OK");
 						await Navigation.PopAsync();
@@ -231,7 +229,7 @@ namespace DorreLix
 			torch = new Button {
 				Text = "Toggle Torch",
 				TextColor = Color.White,
-				BackgroundColor = Color.FromHex("#d2404b"),
+				BackgroundColor = Styles.ALLEDEXRed,
 				CornerRadius = 0,
 				HorizontalOptions = LayoutOptions.FillAndExpand,
 				VerticalOptions = LayoutOptions.FillAndExpand,
@@ -250,12 +248,12 @@ namespace DorreLix
 		protected override void OnAppearing()
 		{
 			base.OnAppearing();
-			scanPage.IsScanning = true;
+			scannerView.IsScanning = true;
 		}
 
 		protected override void OnDisappearing()
 		{
-			scanPage.IsScanning = false;
+			scannerView.IsScanning = false;
 			base.OnDisappearing();
 		}
 
