@@ -15,7 +15,7 @@ namespace DorreLix
 
         Color SELECTED = Color.FromHex("#c5293a");
         Color UNSELECTED = Color.FromHex("#484647");
-        Color SAVE = Color.FromHex("#d2404b");
+        Color SAVE = Styles.ALLEDEXRed;
 
         public StudentProfileOffline(Student passed_student, Database database)
         {
