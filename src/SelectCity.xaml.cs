@@ -11,8 +11,7 @@ namespace DorreLix
 		{
 			InitializeComponent ();
 	        _database = database;
-	        var _selectCity = database.get_event_cities();
-	        MyListView.ItemsSource = _selectCity; 
+	        list_event_cities.ItemsSource = database.get_event_cities();
 
 
         }
@@ -21,11 +20,11 @@ namespace DorreLix
             if (e.Item == null)
                 return;
 
-            var _item = e.Item as EventCity;
-            _database.update_user(_item.event_id, _item.city_id);
+            var item = e.Item as EventCity;
+            _database.update_user(item.event_id, item.city_id);
 
             
-            string refreshFlag = _item.event_id.ToString() + "-" + _item.city_id.ToString();
+            string refreshFlag = item.event_id.ToString() + "-" + item.city_id.ToString();
             MessagingCenter.Send<SelectCity, string>(this, "RefreshFeed", refreshFlag);
 
             await App.HomeDetail.Navigation.PopAsync();
