@@ -139,24 +139,24 @@ namespace DorreLix
 			string return_val = ""; 
 			foreach (string each_value_item in each_value)
 			{
-				int trying = 0;
-				if (int.TryParse (each_value_item, out trying)) 
+				int id = 0;
+				if (int.TryParse (each_value_item, out id)) 
 				{
 					if (return_val != "")
 						return_val = return_val + "\n";
 					switch (type) 
 					{
 					case "courses":
-						return_val = return_val + convert_courses (trying);
+						return_val = return_val + convert_courses (id);
 						break;
 					case "areas":
-						return_val = return_val + convert_areas (trying);
+						return_val = return_val + convert_areas (id);
 						break;
 					case "languages":
-						return_val = return_val + convert_languages (trying);
+						return_val = return_val + convert_languages (id);
 						break;
 					case "countries":
-						return_val = return_val + convert_countries (trying);
+						return_val = return_val + convert_countries (id);
 						break;
 					}
 				}

@@ -24,7 +24,7 @@ namespace DorreLix
             _database = database;
             _user = user;
             students = student;
-            filename = "ALLEDEX Smart Scan - " + Converter.convert_event(_user.selected_event, _database) + " - " + Converter.convert_event_city(_user.selected_city, _database) + " - " + _user.nickname + " - " + DateTime.Now.ToString("dd MMMM yyyy HHmm", new System.Globalization.CultureInfo("en-GB")); ;
+            filename = "ALLEDEX Smart Scan - " + Converter.convert_event(_user.selected_event, _database) + " - " + Converter.convert_event_city(_user.selected_city, _database) + " - " + _user.nickname + " - " + DateTime.Now.ToString("dd MMMM yyyy HHmm", new System.Globalization.CultureInfo("en-GB"));
             setData();
         }
 
