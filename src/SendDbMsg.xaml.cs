@@ -68,8 +68,7 @@ namespace DorreLix
 
                     HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Post, "fair/app_send_json.php");
                     request.Content = new StringContent(jsonrequest, Encoding.UTF8, "application/json");
-                    var response = (await client.SendAsync(request)).Content.ReadAsStringAsync();
-                    var responseString = response.Result;
+                    var responseString = (await client.SendAsync(request)).Content.ReadAsStringAsync().Result;
 
                     // if the response is 1, display success
                     if (responseString == "1")
