@@ -24,7 +24,7 @@ namespace DorreLix
 			if (city_id == 0)
 				return "All Cities";
 			var try_event_city = database.get_event_via_city(city_id);
-			if (try_event_city != null && try_event_city.event_name != "")
+			if (try_event_city != null && try_event_city.city_name != "")
 				return try_event_city.city_name;
 			else
 				return "Unidentified City";

@@ -101,7 +101,8 @@ namespace DorreLix.Tests
             Assert.Equal((12, "Spring Fair", 5, "Porto", "B7", "e@x", "Name", "Male", "2000-01-01", "+1"), (s.event_id, s.event_name, s.event_city, s.event_city_name, s.barcode, s.email, s.name, s.gender, s.birthday, s.mobile));
             Assert.Equal((17, "United Kingdom", 4, "State", 6, "City", 4, "Postgraduate", 3, "6 - 12 months time"), (s.country_id, s.country_name, s.state_id, s.state_name, s.city_id, s.city_name, s.study_level, s.study_level_name, s.study_in, s.study_in_name));
             Assert.Equal(("MBA", "Business and Management", "Arabic", "Portugal", "LITE"), (s.interests_course_ids, s.interests_area_ids, s.interests_language_ids, s.interests_country_ids, s.reg_type));
-            Assert.Equal(("Fair Not Found - Fair Not Found", "Unidentified City"), (Converter.convert_event(77, Db), Converter.convert_event_city(77, Db)));
+            Db.add_event_city(new EventCity { event_id = 30, city_id = 8, event_name = "Winter Fair", city_name = "" });
+            Assert.Equal(("Fair Not Found - Fair Not Found", "Unidentified City", "Unidentified City"), (Converter.convert_event(77, Db), Converter.convert_event_city(77, Db), Converter.convert_event_city(8, Db)));
         }
 
         [Theory]
