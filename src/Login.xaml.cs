@@ -67,7 +67,7 @@ namespace DorreLix
                 }
                 _database.add_event_city(city);
 
-                if (current_city != null && city.city_id == current_city.city_id)
+                if (current_city != null && city.city_id == current_city.city_id && _database.get_event_city(0, city.city_id) == null)
                 {
                     // same city, add the combined fair
                     EventCity event_combined = new EventCity();

@@ -25,6 +25,15 @@ namespace DorreLix.Tests
             Assert.StartsWith("=== Terms of Use ===", Screen(printed));
         }
 
+        [Fact]
+        public void Login_adds_the_combined_fair_once_for_a_city_of_three_fairs()
+        {
+            Run("type Entry_Username agent@fair.example", "type Entry_Representative Rui Rep", "type Entry_Password madrid2027", "tap Sign In");
+
+            Assert.Equal(new[] { "0/0 All Fairs", "20/9 Autumn Fair", "21/9 Winter Fair", "0/9 All Fairs Combined", "22/9 Study Abroad Fair" },
+                Db.get_event_cities().Select(c => $"{c.event_id}/{c.city_id} {c.event_name}"));
+        }
+
         [Theory]
         [InlineData("", "Ana Rep", "fair2027", "Incorrect or Blank Details")]
         [InlineData("rep@fair.example", "Ana Rep", "", "Incorrect or Blank Details")]
