@@ -90,6 +90,7 @@ namespace DorreLix
 		/// </summary>
 		public void handle_scan(ZXing.Result result){
 			if (scanning){
+				scanning = toggleScanSwitch.IsToggled; // in normal mode, take no further result before the main thread opens the profile
 				Student student;
 				Student dbStudent;
 				string resultString;
@@ -124,7 +125,7 @@ namespace DorreLix
 								contNotif.Text = student.name + " Successfully Scanned";
 								
 								contNotifContainer.Opacity = 0;
-								await contNotifContainer.FadeTo(100,2500, Easing.SinInOut); // Fade successful scan notification in
+								await contNotifContainer.FadeTo(1,2500, Easing.SinInOut); // Fade successful scan notification in
 							}
 							else{
 								contNotifContainer.Opacity = 1; // Don't fade in, just remain there, as student has just been recorded already
