@@ -39,7 +39,7 @@ namespace DorreLix
             if (entry_subject.Text == "ALTERNATIVE")
             {
                 editor_message.Text = JsonConvert.DeserializeObject(agregateData()).ToString();
-                Device.OpenUri(new Uri("mailto:backup@company.example?subject=Smart Scan Backup &body=" + JsonConvert.DeserializeObject(agregateData()).ToString()));
+                Device.OpenUri(new Uri("mailto:backup@company.example?subject=Smart Scan Backup &body=" + Uri.EscapeDataString(JsonConvert.DeserializeObject(agregateData()).ToString())));
             }
             else
             {

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -70,9 +71,12 @@ namespace DorreLix.Tests
         [Fact]
         public void Send_with_subject_alternative_hands_the_data_to_a_mail_app()
         {
-            string printed = Run(Leads.Concat(new[] { "menu", "row 1", "tap Continue", "type entry_subject ALTERNATIVE", "tap button_send" }).ToArray());
+            string printed = Run(Leads.Concat(new[] { "row 0", "type editor_comments_o Call back & see #2", "tap SAVE", "menu", "row 1", "tap Continue", "type entry_subject ALTERNATIVE", "tap button_send" }).ToArray());
 
-            Assert.Contains("open mailto:backup@company.example?subject=Smart Scan Backup &body={", printed);
+            // the mail app reads the body up to the next & or #
+            string body = new Uri(printed.Split("open ")[1].Split("\n===")[0]).Query.Split('&').Single(p => p.StartsWith("body="));
+            Assert.StartsWith("mailto:backup@company.example?subject=Smart Scan Backup &body=", printed.Split("open ")[1]);
+            Assert.Contains("\"comments\": \"Rui Costa - Call back & see #2\"", Uri.UnescapeDataString(body));
             Assert.Contains("\"student_barcode\": \"5550001\"", Screen(printed));
             Assert.DoesNotContain("Database Sent", printed);
         }
