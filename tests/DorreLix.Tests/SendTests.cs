@@ -74,8 +74,9 @@ namespace DorreLix.Tests
             string printed = Run(Leads.Concat(new[] { "row 0", "type editor_comments_o Call back & see #2", "tap SAVE", "menu", "row 1", "tap Continue", "type entry_subject ALTERNATIVE", "tap button_send" }).ToArray());
 
             // the mail app reads the body up to the next & or #
-            string body = new Uri(printed.Split("open ")[1].Split("\n===")[0]).Query.Split('&').Single(p => p.StartsWith("body="));
-            Assert.StartsWith("mailto:backup@company.example?subject=Smart Scan Backup &body=", printed.Split("open ")[1]);
+            string opened = printed.Split("open ")[1].Split("\n===")[0];
+            string body = new Uri(opened).Query.Split('&').Single(p => p.StartsWith("body="));
+            Assert.StartsWith("mailto:backup@company.example?subject=Smart Scan Backup &body=", opened);
             Assert.Contains("\"comments\": \"Rui Costa - Call back & see #2\"", Uri.UnescapeDataString(body));
             Assert.Contains("\"student_barcode\": \"5550001\"", Screen(printed));
             Assert.DoesNotContain("Database Sent", printed);
